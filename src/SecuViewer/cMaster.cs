@@ -38,6 +38,7 @@ namespace SecuViewer
                     varg = rk.GetValue(regKeyNGates);
                     if (varg != null)
                         NGates = Convert.ToInt32(varg);
+                    rk.Close();
                 }
             }
             catch
@@ -57,6 +58,7 @@ namespace SecuViewer
                 RegistryKey rk = Registry.CurrentUser.CreateSubKey(baseRegKey);
                 rk.SetValue(regKeyNameWS, (object)www);
                 rk.SetValue(regKeyNGates, (object)NGates);
+                rk.Close();
             }
             catch (Exception x)
             {

@@ -24,6 +24,7 @@ namespace com.bratanix {
 			lb.Items.AddRange(SerialPort.GetPortNames());
 			svc.DropDownControl(lb);
 			value = lb.SelectedItem;
+			lb.Dispose();
 			return value;
 		}
 
