@@ -56,8 +56,8 @@ namespace SecuViewer
             {
                 // create them if they don't exist
                 RegistryKey rk = Registry.CurrentUser.CreateSubKey(baseRegKey);
-                rk.SetValue(regKeyNameWS, (object)www);
-                rk.SetValue(regKeyNGates, (object)NGates);
+                rk.SetValue(regKeyNameWS, www);
+                rk.SetValue(regKeyNGates, NGates);
                 rk.Close();
             }
             catch (Exception x)
